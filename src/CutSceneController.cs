@@ -320,6 +320,8 @@ public class CutSceneController : MonoBehaviour
     {
         StopCoroutine("Dialogue1");
         StopCoroutine("Dialogue2");
+        // A None still waiting for its line would show that line a second time.
+        StopCoroutine("None");
 
         animator.speed = 1;
 
@@ -396,6 +398,8 @@ public class CutSceneController : MonoBehaviour
     {
         StopCoroutine("Dialogue1");
         StopCoroutine("Dialogue2");
+        // A None still waiting for its line would show that line a second time.
+        StopCoroutine("None");
 
         // Step back one line; at the first line, restart from time 0 and hide the text.
         if (currentDialogueNum > 0)

@@ -157,7 +157,6 @@ namespace UnityEngine
         public static void Frame(float deltaTime, params KeyCode[] keysDown)
         {
             Time.frameCount++;
-            Time.deltaTime = deltaTime;
             Time.time += deltaTime;
             Input.keysDown = keysDown;
             foreach (var behaviour in components.OfType<MonoBehaviour>().ToArray())
@@ -211,8 +210,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
-
-        public static float deltaTime { get; internal set; }
 
         public static int frameCount { get; internal set; }
 

@@ -159,11 +159,7 @@ namespace UnityEngine
             Time.frameCount++;
             Time.time += deltaTime;
             Input.keysDown = keysDown;
-            foreach (var behaviour in components.OfType<MonoBehaviour>().ToArray())
-            {
-                if (behaviour.gameObject.activeSelf)
-                    behaviour.Send("Update");
-            }
+            Broadcast("Update");
             // Coroutines that others start or stop meanwhile are left to their own frame.
             foreach (var coroutine in coroutines.ToArray())
             {
@@ -180,10 +176,15 @@ namespace UnityEngine
         // What Unity sends when the application goes to the background (true) and comes back (false).
         public static void ApplicationPause(bool paused)
         {
+            Broadcast("OnApplicationPause", paused);
+        }
+
+        static void Broadcast(string message, params object[] args)
+        {
             foreach (var behaviour in components.OfType<MonoBehaviour>().ToArray())
             {
                 if (behaviour.gameObject.activeSelf)
-                    behaviour.Send("OnApplicationPause", paused);
+                    behaviour.Send(message, args);
             }
         }
 

@@ -193,14 +193,14 @@ public class CutSceneController : MonoBehaviour
 
                 yield return new WaitForSeconds(0.2f);
 
-                // Only one extra clip is played per pass, because the loop breaks right after;
-                // later clips of the same line are not chained.
+                // Each further clip of the line follows the one before; the loop breaks after the last.
                 if (voiceElement < cutsceneManager.dialogueElement[currentDialogueNum].voice.Length - 1)
                 {
                     voiceElement++;
                     audio.clip = cutsceneManager.dialogueElement[currentDialogueNum].voice[voiceElement];
                     audio.volume = SaveData.VolVoice;
                     audio.Play();
+                    continue;
                 }
 
                 break;

@@ -14,13 +14,11 @@ public static class Uni2DEditorResourceCopyUtils {
       var skinMesh = sprite2d.GetComponent<SkinnedMeshRenderer>();
       if (meshFilter != null) {
         meshFilter.sharedMesh = duplicatedMesh;
-        // renderMesh is only replaced when a MeshFilter exists; with only a SkinnedMeshRenderer it
-        // keeps pointing at the shared mesh.
-        sprite2d.spriteData.renderMesh = duplicatedMesh;
       }
       if (skinMesh != null) {
         skinMesh.sharedMesh = duplicatedMesh;
       }
+      sprite2d.spriteData.renderMesh = duplicatedMesh;
     }
 
     // Material

@@ -129,7 +129,7 @@ public class Uni2DTests
         skin.sharedMesh = mesh;
         Uni2DEditorResourceCopyUtils.DuplicateResources(skinnedOnly);
         Assert.NotSame(mesh, skin.sharedMesh);
-        Assert.Same(mesh, skinnedOnly.spriteData.renderMesh);
+        Assert.Same(skin.sharedMesh, skinnedOnly.spriteData.renderMesh);
     }
 
     [Fact]

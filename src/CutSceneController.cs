@@ -122,16 +122,16 @@ public class CutSceneController : MonoBehaviour
                 break;
         }
 
-        StartCoroutine("None");
+        StartCoroutine("ShowNextLine");
     }
 
-    IEnumerator None()
+    IEnumerator ShowNextLine()
     {
         dialogueLabel.alpha = 0;
 
         yield return null;
 
-        // Each pass of None handles one line; reaching the end of the array simply leaves no
+        // Each pass of ShowNextLine handles one line; reaching the end of the array simply leaves no
         // subtitle coroutine running.
         if ((cutsceneManager.dialogueElement.Length > 0) && (currentDialogueNum < cutsceneManager.dialogueElement.Length))
         {
@@ -153,12 +153,12 @@ public class CutSceneController : MonoBehaviour
             audio.volume = SaveData.VolVoice;
             audio.Play();
 
-            StartCoroutine("Dialogue1");
-            StartCoroutine("Dialogue2");
+            StartCoroutine("WaitForLineEnd");
+            StartCoroutine("PlayVoices");
         }
     }
 
-    IEnumerator Dialogue1()
+    IEnumerator WaitForLineEnd()
     {
 
         // 대사가 유효한지 체크 
@@ -170,17 +170,17 @@ public class CutSceneController : MonoBehaviour
 
         currentDialogueNum++;
 
-        // Hand back to None, which waits for the next line's start time.
-        StartCoroutine("None");
+        // Hand back to ShowNextLine, which waits for the next line's start time.
+        StartCoroutine("ShowNextLine");
     }
 
-    IEnumerator Dialogue2()
+    IEnumerator PlayVoices()
     {
         while (true)
         {
             if (audio.clip != null)
             {
-                // Pan follows the current line and is set again when Dialogue2 restarts after
+                // Pan follows the current line and is set again when PlayVoices restarts after
                 // resume.
                 audio.pan = cutsceneManager.dialogueElement[currentDialogueNum].pan;
 
@@ -240,9 +240,9 @@ public class CutSceneController : MonoBehaviour
 
             // 애니메이션과 사운드를 멈 춘다 .
             animator.speed = 0;
-            // Dialogue1 keeps running, but with animator speed 0 currentPlayTime stays fixed, so
+            // WaitForLineEnd keeps running, but with animator speed 0 currentPlayTime stays fixed, so
             // the line does not advance.
-            StopCoroutine("Dialogue2");
+            StopCoroutine("PlayVoices");
 
 
 
@@ -264,11 +264,11 @@ public class CutSceneController : MonoBehaviour
 
             isPause = true;
 
-            StartCoroutine("Skip_Stop_1");
+            StartCoroutine("FadeInSkipPanel");
         }
     }
 
-    IEnumerator Skip_Stop_1()
+    IEnumerator FadeInSkipPanel()
     {
         skipPanel.gameObject.SetActive(true);
         backgroundSprite.gameObject.SetActive(true);
@@ -295,8 +295,8 @@ public class CutSceneController : MonoBehaviour
 
         // 중지되었던 부분을 다시 
         animator.speed = 1;
-        // Dialogue2 restarts from the top and waits for the current clip again.
-        StartCoroutine("Dialogue2");
+        // PlayVoices restarts from the top and waits for the current clip again.
+        StartCoroutine("PlayVoices");
 
         if (isAudioStop == true)
         {
@@ -318,10 +318,10 @@ public class CutSceneController : MonoBehaviour
 
     public void Skip_FF()
     {
-        StopCoroutine("Dialogue1");
-        StopCoroutine("Dialogue2");
-        // A None still waiting for its line would show that line a second time.
-        StopCoroutine("None");
+        StopCoroutine("WaitForLineEnd");
+        StopCoroutine("PlayVoices");
+        // A ShowNextLine still waiting for its line would show that line a second time.
+        StopCoroutine("ShowNextLine");
 
         animator.speed = 1;
 
@@ -344,7 +344,7 @@ public class CutSceneController : MonoBehaviour
                 isAudioStop = false;
                 audio.Stop();
 
-                StartCoroutine("None");
+                StartCoroutine("ShowNextLine");
             }
             else
             {
@@ -365,7 +365,7 @@ public class CutSceneController : MonoBehaviour
                     isAudioStop = false;
                     audio.Stop();
 
-                    StartCoroutine("None");
+                    StartCoroutine("ShowNextLine");
                 }
                 else
                 {
@@ -396,10 +396,10 @@ public class CutSceneController : MonoBehaviour
 
     public void Skip_FR()
     {
-        StopCoroutine("Dialogue1");
-        StopCoroutine("Dialogue2");
-        // A None still waiting for its line would show that line a second time.
-        StopCoroutine("None");
+        StopCoroutine("WaitForLineEnd");
+        StopCoroutine("PlayVoices");
+        // A ShowNextLine still waiting for its line would show that line a second time.
+        StopCoroutine("ShowNextLine");
 
         // Step back one line; at the first line, restart from time 0 and hide the text.
         if (currentDialogueNum > 0)
@@ -436,17 +436,17 @@ public class CutSceneController : MonoBehaviour
 
         animator.speed = 1;
 
-        StartCoroutine("None");
+        StartCoroutine("ShowNextLine");
     }
 
     public void Skip_Exit()
     {
-        StopCoroutine("Dialogue1");
-        StopCoroutine("Dialogue2");
-        StopCoroutine("None");
+        StopCoroutine("WaitForLineEnd");
+        StopCoroutine("PlayVoices");
+        StopCoroutine("ShowNextLine");
 
         audio.clip = null;
-        // Setting the index past the end stops None from starting another line if it runs again.
+        // Setting the index past the end stops ShowNextLine from starting another line if it runs again.
         currentDialogueNum = cutsceneManager.dialogueElement.Length;
 
         playPanel.gameObject.SetActive(false);

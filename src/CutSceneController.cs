@@ -85,7 +85,7 @@ public class CutSceneController : MonoBehaviour
         aniStateInfo = animator.GetCurrentAnimatorStateInfo(0);
         // Seconds into the current state; normalizedTime keeps growing past 1 on a looping state,
         // so this can exceed length.
-        currentPlayTime = aniStateInfo.normalizedTime * aniStateInfo.length; ;
+        currentPlayTime = aniStateInfo.normalizedTime * aniStateInfo.length;
 
         if (Input.GetKeyDown(KeyCode.Escape))
         {
@@ -233,7 +233,7 @@ public class CutSceneController : MonoBehaviour
         }
 
         // With no dialogue lines, pausing does nothing, and only Skip_FF/Skip_Exit apply.
-        if ((cutsceneManager.dialogueElement.Length > 0))
+        if (cutsceneManager.dialogueElement.Length > 0)
         {
             // 인디케이트 용 이미지를 켠다.
             indicateUI.gameObject.SetActive(true);
@@ -325,7 +325,7 @@ public class CutSceneController : MonoBehaviour
 
         animator.speed = 1;
 
-        if ((cutsceneManager.dialogueElement.Length > 0))
+        if (cutsceneManager.dialogueElement.Length > 0)
         {
             // Before the first line starts, jump forward to that line instead of passing over it.
             if (currentPlayTime < cutsceneManager.dialogueElement[0].startTime)

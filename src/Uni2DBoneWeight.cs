@@ -43,8 +43,7 @@ public class Uni2DBoneWeight {
   /// Lets BoneWeight arrays convert element by element, as in GetBoneWeightStructs.
   /// </summary>
   public static implicit operator Uni2DBoneWeight(BoneWeight weight) {
-    var ret = new Uni2DBoneWeight(weight);
-    return ret;
+    return new Uni2DBoneWeight(weight);
   }
 
 } //!Uni2DBoneWeight 

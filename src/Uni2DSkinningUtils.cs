@@ -9,7 +9,6 @@ public static class Uni2DSkinningUtils {
   /// </summary>
   public static List<Vector2[]> ApplySkinBlend(Uni2DMesh2D mesh, Transform[] boneTransforms, Transform rootTransform, SkinQuality quality = SkinQuality.Auto) {
     var resultVertices2d = new List<Vector2[]>();
-    var vertexIndex = 0;
     foreach (var shape in mesh.shapes) {
       var vertices = shape.vertices;
       var vertexCount = vertices.Length;
@@ -27,7 +26,6 @@ public static class Uni2DSkinningUtils {
         outVertices2d[vindex] = skinVertices[vindex];
       }
       resultVertices2d.Add(outVertices2d);
-      vertexIndex++;
     }
     return resultVertices2d;
   }
